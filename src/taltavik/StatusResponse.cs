@@ -1,0 +1,37 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+
+namespace taltavik
+{
+    public class StatusResponse
+    {
+        //code could be actual code or exception/error code
+        public int Code;
+        public HttpStatusCode StatusCode;
+        public WebException Exception;
+        public string ExceptionMsg;
+        public string ExceptionStatus;
+        public StatusResponse(int code, HttpStatusCode scode)
+        {
+            Code = code;
+            StatusCode = scode;
+            Exception = null;
+            ExceptionMsg = String.Empty;
+            ExceptionStatus = String.Empty;
+        }
+        public StatusResponse(WebException we, string e, string es)
+        {
+            StatusCode = HttpStatusCode.SeeOther;
+            Exception = we;
+            ExceptionMsg = e;
+            ExceptionStatus = es;
+
+            // pull out HTTP status code from exception message
+            Regex rgx = new Regex("([0-9]{3})", RegexOptions.Compiled);
+            MatchCollection mc = rgx.Matches(e);
+            Code = (mc.Count > 0) ? int.Parse(mc[0].Value) : 500;
+        }
+    }
+}
