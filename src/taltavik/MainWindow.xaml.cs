@@ -282,7 +282,13 @@ namespace taltavik
 
         private void Button3_Click(object sender, RoutedEventArgs e)
         {
-            // do nothing for now
+            // save the log to a text file the user picks
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog();
+            dialog.Filter = "Text files (*.txt)|*.txt";
+            if (dialog.ShowDialog() == true)
+            {
+                File.WriteAllText(dialog.FileName, LogText);
+            }
         }
         private void Button4_Click(object sender, RoutedEventArgs e)
         {
