@@ -12,5 +12,14 @@ namespace taltavik.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.cytavio.example/nettool/manifest")]
+        public string ManifestUrl {
+            get {
+                return ((string)(this["ManifestUrl"]));
+            }
+        }
     }
 }

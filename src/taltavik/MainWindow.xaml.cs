@@ -177,7 +177,7 @@ namespace taltavik
             BasicStatusText = "Getting Updated Manifest...";
             IsButton1Enabled = IsButton2Enabled = false;
 
-            GetURLContent("https://api.cytavio.example/nettool/manifest");
+            GetURLContent(Properties.Settings.Default.ManifestUrl);
         }
         internal void ProcessManifest(string content)
         {
