@@ -185,6 +185,8 @@ namespace taltavik
 
             if( String.IsNullOrEmpty(content) )
             {
+                IsRunButtonEnabled = true;
+                BasicStatusText = "The following URLs failed:\n" + Properties.Settings.Default.ManifestUrl + "\n";
                 return;
             }
 
