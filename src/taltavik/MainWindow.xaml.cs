@@ -447,11 +447,14 @@ namespace taltavik
             var request = (HttpWebRequest)WebRequest.Create(UrlFull);
             try
             {
-                var response = (HttpWebResponse)await request.GetResponseAsync();
-                return new StatusResponse(200, response.StatusCode);
+                using (var response = (HttpWebResponse)await request.GetResponseAsync())
+                {
+                    return new StatusResponse(200, response.StatusCode);
+                }
             }
             catch (WebException we)
             {
+                we.Response?.Close();
                 return new StatusResponse(we, we.Message, we.Status.ToString());
             }
         }
