@@ -449,7 +449,7 @@ namespace taltavik
             {
                 using (var response = (HttpWebResponse)await request.GetResponseAsync())
                 {
-                    return new StatusResponse(200, response.StatusCode);
+                    return new StatusResponse((int)response.StatusCode, response.StatusCode);
                 }
             }
             catch (WebException we)
