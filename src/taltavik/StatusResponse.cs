@@ -13,24 +13,24 @@ namespace taltavik
         public WebException Exception;
         public string ExceptionMsg;
         public string ExceptionStatus;
-        public StatusResponse(int code, HttpStatusCode scode)
+        public StatusResponse(int code, HttpStatusCode statusCode)
         {
             Code = code;
-            StatusCode = scode;
+            StatusCode = statusCode;
             Exception = null;
             ExceptionMsg = String.Empty;
             ExceptionStatus = String.Empty;
         }
-        public StatusResponse(WebException we, string e, string es)
+        public StatusResponse(WebException we, string exceptionMsg, string exceptionStatus)
         {
             StatusCode = HttpStatusCode.SeeOther;
             Exception = we;
-            ExceptionMsg = e;
-            ExceptionStatus = es;
+            ExceptionMsg = exceptionMsg;
+            ExceptionStatus = exceptionStatus;
 
             // pull out HTTP status code from exception message
             Regex rgx = new Regex("([0-9]{3})", RegexOptions.Compiled);
-            MatchCollection mc = rgx.Matches(e);
+            MatchCollection mc = rgx.Matches(exceptionMsg);
             Code = (mc.Count > 0) ? int.Parse(mc[0].Value) : 500;
         }
     }
