@@ -326,7 +326,6 @@ namespace taltavik
                     using (var responseStream = response.GetResponseStream())
                     {
                         await responseStream.CopyToAsync(content);
-                        await responseStream.CopyToAsync(content);
                     }
                 }
             }
